@@ -105,20 +105,20 @@ namespace AppServer
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            return Generic(pDataIN, out pDataOUT, out pStError);
+            return Echo(pDataIN, out pDataOUT, out pStError);
         }
 
         public int Procesar(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            return Generic(pDataIn, out pDataOut, out pStError);
+            return Echo(pDataIn, out pDataOut, out pStError);
         }
 
         public int Progreso(object[] pDataIn, out object[] pDataOut, out string pStError)
         {
-            return Generic(pDataIn, out pDataOut, out pStError);
+            return Echo(pDataIn, out pDataOut, out pStError);
         }
 
-        private int Generic(object[] pDataIN, out object[] pDataOUT, out string pStError)
+        private int Echo(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             pStError = "";
             return Generic(pDataIN, out pDataOUT);
