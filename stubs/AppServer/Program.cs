@@ -21,8 +21,8 @@ namespace AppServer
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8523;
             string name = args.Length > 1 ? args[1] : "AppServer";
-            Open(port, name);
-            Console.WriteLine("App server stand-in listening on net.tcp://localhost:" + port + "/" + name);
+            ServiceHost host = Open(port, name);
+            Console.WriteLine("App server stand-in listening on " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }
