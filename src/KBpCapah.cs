@@ -614,8 +614,10 @@ namespace AppServerBridge
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // This replaces the channel reference. Calls made after this point use the new
-            // session.
+            // This replaces the channel. The previous one is aborted so that its connection is
+            // released; calls made after this point use the new session.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerWcf>(valueA, valueB).Channel;
         }
 
