@@ -21,7 +21,7 @@ namespace AppServerBridge
         /// The session channel. It stays null until Set_Appserver runs, so every call before that
         /// fails.
         /// </summary>
-        private IAppServerWcf com;
+        private IAppServerWcf channel;
 
         //Variables para poder inicializar la cnx si falla
         private object g_data_in;
@@ -42,7 +42,7 @@ namespace AppServerBridge
         {
             try
             {
-                object ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull.Value so the COM caller receives a Null variant.
                 return ret != null ? ret : DBNull.Value;
             }
@@ -55,13 +55,13 @@ namespace AppServerBridge
                 // The call is retried once after reconnecting. An exception from the retry is
                 // thrown from inside the catch block, so the sibling catches do not wrap it.
                 InicializaServer();
-                object ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return ret != null ? ret : DBNull.Value;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return ret != null ? ret : DBNull.Value;
             }
             catch (Exception ex)
@@ -91,7 +91,7 @@ namespace AppServerBridge
 
             try
             {
-                object pDataOut = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref dataIN, ref OwnerData);
+                object pDataOut = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref dataIN, ref OwnerData);
                 // The caller's Params is always handed back as "", whatever the service wrote into
                 // dataIN.
                 Params = "";
@@ -104,14 +104,14 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                object pDataOut = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref dataIN, ref OwnerData);
+                object pDataOut = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref dataIN, ref OwnerData);
                 Params = "";
                 return pDataOut;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object pDataOut = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref dataIN, ref OwnerData);
+                object pDataOut = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref dataIN, ref OwnerData);
                 Params = "";
                 return pDataOut;
             }
@@ -139,7 +139,7 @@ namespace AppServerBridge
 
             try
             {
-                return com.AS_DataRequest(ProviderName, dataIn);
+                return channel.AS_DataRequest(ProviderName, dataIn);
             }
             catch (FaultException ex)
             {
@@ -148,7 +148,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, dataIn);
+                return channel.AS_DataRequest(ProviderName, dataIn);
             }
             catch (TimeoutException ex)
             {
@@ -166,7 +166,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
             }
             catch (FaultException ex)
             {
@@ -175,7 +175,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
             }
             catch (TimeoutException ex)
             {
@@ -191,7 +191,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -200,7 +200,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -216,7 +216,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -225,7 +225,7 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException ex)
             {
@@ -244,7 +244,7 @@ namespace AppServerBridge
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                channel.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
             catch (FaultException ex)
             {
@@ -273,7 +273,7 @@ namespace AppServerBridge
                 g_data_in = p_data_in;
                 object[] pDataIN = (object[])p_data_in;
                 object[] pDataOUT;
-                int ret = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int ret = channel.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return ret;
             }
@@ -318,7 +318,7 @@ namespace AppServerBridge
             try
             {
                 object[] outData;
-                int ret = com.Generic(dataIN, out outData);
+                int ret = channel.Generic(dataIN, out outData);
                 pDataOUT = outData;
                 return ret;
 
@@ -347,7 +347,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return channel.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -371,7 +371,7 @@ namespace AppServerBridge
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                channel.ActualizarSalidas(pStCodProg);
             }
             catch (FaultException ex)
             {
@@ -398,7 +398,7 @@ namespace AppServerBridge
             {
                 object[] pDataIN = (object[])pArrPrograma;
                 object[] pDataOut;
-                com.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
+                channel.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
                 pDataOUT = pDataOut;
             }
             catch (FaultException ex)
@@ -424,7 +424,7 @@ namespace AppServerBridge
             try
             {
                 object[] pData = (object[])pDataIN;
-                int ret = com.GenerarRMT(pData);
+                int ret = channel.GenerarRMT(pData);
                 return ret;
             }
             catch (FaultException ex)
@@ -450,7 +450,7 @@ namespace AppServerBridge
             try
             {
                 object[] pData = (object[])pDataIN;
-                com.AsignaEmpresa(pData);
+                channel.AsignaEmpresa(pData);
             }
             catch (FaultException ex)
             {
@@ -476,7 +476,7 @@ namespace AppServerBridge
             {
                 object[] pIn = (object[])pDataIN;
                 object[] outData;
-                int ret = com.EjecutarSQL(pIn, out outData, out pStError);
+                int ret = channel.EjecutarSQL(pIn, out outData, out pStError);
                 pDataOUT = outData;
                 return ret;
             }
@@ -491,7 +491,7 @@ namespace AppServerBridge
                 // in this catch.
                 object[] pIn = (object[])pDataIN;
                 object[] outData;
-                int ret = com.EjecutarSQL(pIn, out outData, out pStError);
+                int ret = channel.EjecutarSQL(pIn, out outData, out pStError);
                 pDataOUT = outData;
                 return ret;
             }
@@ -500,7 +500,7 @@ namespace AppServerBridge
                 InicializaServer();
                 object[] pIn = (object[])pDataIN;
                 object[] outData;
-                int ret = com.EjecutarSQL(pIn, out outData, out pStError);
+                int ret = channel.EjecutarSQL(pIn, out outData, out pStError);
                 pDataOUT = outData;
                 return ret;
             }
@@ -516,7 +516,7 @@ namespace AppServerBridge
             {
                 object[] pdataIN = (object[])pDataIn;
                 object[] pDataOUT;
-                int ret = com.Procesar(pdataIN, out pDataOUT, out pStError);
+                int ret = channel.Procesar(pdataIN, out pDataOUT, out pStError);
                 pDataOut = pDataOUT;
                 return ret;
             }
@@ -550,7 +550,7 @@ namespace AppServerBridge
             {
                 object[] pDataIN = (object[])pDataIn;
                 object[] pDataOUT;
-                int ret = com.Progreso(pDataIN, out pDataOUT, out pStError);
+                int ret = channel.Progreso(pDataIN, out pDataOUT, out pStError);
                 pDataOut = pDataOUT;
                 return ret;
             }
@@ -564,7 +564,7 @@ namespace AppServerBridge
                 InicializaServer();
                 object[] pIn = (object[])pDataIn;
                 object[] outData;
-                int ret = com.Progreso(pIn, out outData, out pStError);
+                int ret = channel.Progreso(pIn, out outData, out pStError);
                 pDataOut = outData;
                 return ret;
             }
@@ -573,7 +573,7 @@ namespace AppServerBridge
                 InicializaServer();
                 object[] pIn = (object[])pDataIn;
                 object[] outData;
-                int ret = com.Progreso(pIn, out outData, out pStError);
+                int ret = channel.Progreso(pIn, out outData, out pStError);
                 pDataOut = outData;
                 return ret;
             }
@@ -616,9 +616,9 @@ namespace AppServerBridge
             g_valueB = valueB;
             // This replaces the channel. The previous one is aborted so that its connection is
             // released; calls made after this point use the new session.
-            if (com != null)
-                ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IAppServerWcf>(valueA, valueB).Channel;
+            if (channel != null)
+                ((IClientChannel)channel).Abort();
+            channel = new ServiceWrapper<IAppServerWcf>(valueA, valueB).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -628,14 +628,14 @@ namespace AppServerBridge
         //Implementamos el codigo del interface Idisposable
         public void Dispose()
         {
-            if (com != null)
+            if (channel != null)
             {
                 // WCF throws when Close is called on a faulted channel, so a faulted channel is
                 // aborted instead.
-                if (((IClientChannel)com).State == CommunicationState.Faulted)
-                    ((IClientChannel)com).Abort();
+                if (((IClientChannel)channel).State == CommunicationState.Faulted)
+                    ((IClientChannel)channel).Abort();
                 else
-                    ((IClientChannel)com).Close();
+                    ((IClientChannel)channel).Close();
             }
         }
 
