@@ -152,9 +152,9 @@ namespace AppServerBridge
             }
             catch (TimeoutException ex)
             {
-                // On a timeout the caller gets the session-expired text in Message instead of the
+                // On a timeout the caller gets the session-expired text instead of the
                 // exception's own text, and no reconnect is attempted.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -179,7 +179,7 @@ namespace AppServerBridge
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -204,7 +204,7 @@ namespace AppServerBridge
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -229,7 +229,7 @@ namespace AppServerBridge
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -256,7 +256,7 @@ namespace AppServerBridge
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -331,11 +331,11 @@ namespace AppServerBridge
             {
                 // Generic and the calls below do not reconnect. A lost session surfaces as the
                 // type name plus the session-expired text.
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -355,11 +355,11 @@ namespace AppServerBridge
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -379,11 +379,11 @@ namespace AppServerBridge
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -407,11 +407,11 @@ namespace AppServerBridge
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -433,11 +433,11 @@ namespace AppServerBridge
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -458,11 +458,11 @@ namespace AppServerBridge
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + SessionExpiredMessage);
             }
             catch (Exception ex)
             {
@@ -590,7 +590,7 @@ namespace AppServerBridge
         /// This message is shown for timeouts and dropped connections in the methods that do not
         /// retry.
         /// </summary>
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string SessionExpiredMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KBpCapah()
         {
