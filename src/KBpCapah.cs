@@ -42,9 +42,8 @@ namespace AppServerBridge
         {
             try
             {
-                object ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull.Value so the COM caller receives a Null variant.
-                return ret != null ? ret : DBNull.Value;
+                return channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (FaultException ex)
             {
@@ -55,14 +54,12 @@ namespace AppServerBridge
                 // The call is retried once after reconnecting. An exception from the retry is
                 // thrown from inside the catch block, so the sibling catches do not wrap it.
                 InicializaServer();
-                object ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ret != null ? ret : DBNull.Value;
+                return channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ret != null ? ret : DBNull.Value;
+                return channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (Exception ex)
             {
@@ -271,9 +268,8 @@ namespace AppServerBridge
                 // The raw input is stored before the cast so that InicializaServer can replay this
                 // login later.
                 g_data_in = p_data_in;
-                object[] pDataIN = (object[])p_data_in;
                 object[] pDataOUT;
-                int ret = channel.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int ret = channel.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return ret;
             }
@@ -396,10 +392,9 @@ namespace AppServerBridge
         {
             try
             {
-                object[] pDataIN = (object[])pArrPrograma;
-                object[] pDataOut;
-                channel.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
-                pDataOUT = pDataOut;
+                object[] outData;
+                channel.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out outData);
+                pDataOUT = outData;
             }
             catch (FaultException ex)
             {
@@ -423,9 +418,7 @@ namespace AppServerBridge
         {
             try
             {
-                object[] pData = (object[])pDataIN;
-                int ret = channel.GenerarRMT(pData);
-                return ret;
+                return channel.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -449,8 +442,7 @@ namespace AppServerBridge
         {
             try
             {
-                object[] pData = (object[])pDataIN;
-                channel.AsignaEmpresa(pData);
+                channel.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -474,9 +466,8 @@ namespace AppServerBridge
         {
             try
             {
-                object[] pIn = (object[])pDataIN;
                 object[] outData;
-                int ret = channel.EjecutarSQL(pIn, out outData, out pStError);
+                int ret = channel.EjecutarSQL((object[])pDataIN, out outData, out pStError);
                 pDataOUT = outData;
                 return ret;
             }
@@ -487,20 +478,16 @@ namespace AppServerBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                // The input is cast again because the locals from the try block are out of scope
-                // in this catch.
-                object[] pIn = (object[])pDataIN;
                 object[] outData;
-                int ret = channel.EjecutarSQL(pIn, out outData, out pStError);
+                int ret = channel.EjecutarSQL((object[])pDataIN, out outData, out pStError);
                 pDataOUT = outData;
                 return ret;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] pIn = (object[])pDataIN;
                 object[] outData;
-                int ret = channel.EjecutarSQL(pIn, out outData, out pStError);
+                int ret = channel.EjecutarSQL((object[])pDataIN, out outData, out pStError);
                 pDataOUT = outData;
                 return ret;
             }
@@ -514,10 +501,9 @@ namespace AppServerBridge
         {
             try
             {
-                object[] pdataIN = (object[])pDataIn;
-                object[] pDataOUT;
-                int ret = channel.Procesar(pdataIN, out pDataOUT, out pStError);
-                pDataOut = pDataOUT;
+                object[] outData;
+                int ret = channel.Procesar((object[])pDataIn, out outData, out pStError);
+                pDataOut = outData;
                 return ret;
             }
             catch (FaultException ex)
@@ -548,10 +534,9 @@ namespace AppServerBridge
         {
             try
             {
-                object[] pDataIN = (object[])pDataIn;
-                object[] pDataOUT;
-                int ret = channel.Progreso(pDataIN, out pDataOUT, out pStError);
-                pDataOut = pDataOUT;
+                object[] outData;
+                int ret = channel.Progreso((object[])pDataIn, out outData, out pStError);
+                pDataOut = outData;
                 return ret;
             }
             catch (FaultException ex)
@@ -562,18 +547,16 @@ namespace AppServerBridge
             {
                 // Progreso retries once after reconnecting, the same way EjecutarSQL does.
                 InicializaServer();
-                object[] pIn = (object[])pDataIn;
                 object[] outData;
-                int ret = channel.Progreso(pIn, out outData, out pStError);
+                int ret = channel.Progreso((object[])pDataIn, out outData, out pStError);
                 pDataOut = outData;
                 return ret;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] pIn = (object[])pDataIn;
                 object[] outData;
-                int ret = channel.Progreso(pIn, out outData, out pStError);
+                int ret = channel.Progreso((object[])pDataIn, out outData, out pStError);
                 pDataOut = outData;
                 return ret;
             }
