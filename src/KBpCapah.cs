@@ -24,11 +24,11 @@ namespace AppServerBridge
         private IAppServerWcf channel;
 
         //Variables para poder inicializar la cnx si falla
-        private object g_data_in;
         /// <summary>
         /// These hold the last server values and login input so InicializaServer can reconnect and
         /// log in again without the client's help.
         /// </summary>
+        private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
         private string g_valueA;
