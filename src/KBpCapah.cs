@@ -78,7 +78,7 @@ namespace AppServerBridge
                 CommandText = "";
             if (Params is DBNull)
                 Params = "";
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 dataIN = (object[])Params;
             else
             {
