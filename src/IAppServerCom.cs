@@ -1,9 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Midas;
-using System.ServiceModel;
-using AppServerBridge.ServiceReference;
-using KactusDiscovery;
 
 namespace AppServerBridge
 {
